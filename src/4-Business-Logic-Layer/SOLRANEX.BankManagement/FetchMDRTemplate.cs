@@ -15,6 +15,10 @@ namespace SOLRANEX.BankManagement
     {
         protected override void Execute(T requestParameter, R responseParameter)
         {
+            responseParameter.MDRTemplate = MDRTemplateDBHelper
+                .GetMDRTemplateSelectByBankMDRTemplateId(requestParameter.BankMDRTemplateId,
+                requestParameter.BankId);
+            responseParameter.Success = SuccessEnum.Successful;
         }
     }
 }
