@@ -14,7 +14,8 @@ if [ ${#missing[@]} -gt 0 ]; then
 fi
 pg_version=$(ls /usr/lib/postgresql | sort -n | tail -1)
 pg_lsclusters -h | grep -q "^$pg_version main" || pg_createcluster "$pg_version" main >/dev/null
-pg_ctlcluster "$pg_version" main start >/dev/null 2>&1 || pg_ctlcluster "$pg_version" main status >/dev/null
+echo "listen_addresses = '127.0.0.1'" > "/etc/postgresql/$pg_version/main/conf.d/solranex.conf"
+pg_ctlcluster "$pg_version" main restart
 as_postgres() { runuser -u postgres -- psql -q -v ON_ERROR_STOP=1 "$@"; }
 as_postgres -c "DROP DATABASE IF EXISTS solranex" -c "DROP ROLE IF EXISTS solranex" \
     -c "CREATE ROLE solranex LOGIN PASSWORD 'solranex'" -c "CREATE DATABASE solranex OWNER solranex"
