@@ -133,6 +133,11 @@ namespace SOLRANEX.BankManagement.Tests
             response = new SaveBank().Transform(second);
             Assert.Equal(SuccessEnum.Failed, response.Success);
             Assert.Equal("49999999", BankConfigurationDBHelper.GetBankConfiguration(secondId).mVisaBin);
+            SaveBankReq third = NewBankRequest();
+            third.BankConfiguration.mVisaBin = "41234567";
+            response = new SaveBank().Transform(third);
+            Assert.Equal(SuccessEnum.Failed, response.Success);
+            Assert.Null(BankDBHelper.GetBankByCode(third.Bank.Code));
         }
 
         [Fact]

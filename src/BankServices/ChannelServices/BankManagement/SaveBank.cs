@@ -106,7 +106,7 @@ namespace SOLRANEX.BankManagement
                 responseParameter.BankId = BankDBHelper.SaveBank(bankInfo);
                 if (!string.IsNullOrWhiteSpace(requestParameter.BankConfiguration.mVisaBin))
                 {
-                    if (!string.IsNullOrWhiteSpace(oldmVisaBin) && oldmVisaBin != requestParameter.BankConfiguration.mVisaBin)
+                    if (oldmVisaBin != requestParameter.BankConfiguration.mVisaBin)
                     {
                         if (!BankConfigurationDBHelper.CheckmVisaBinUnique(requestParameter.BankConfiguration.mVisaBin))
                         {
