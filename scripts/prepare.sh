@@ -19,7 +19,7 @@ pg_ctlcluster "$pg_version" main restart
 as_postgres() { runuser -u postgres -- psql -q -v ON_ERROR_STOP=1 "$@"; }
 as_postgres -c "DROP DATABASE IF EXISTS solranex" -c "DROP ROLE IF EXISTS solranex" \
     -c "CREATE ROLE solranex LOGIN PASSWORD 'solranex'" -c "CREATE DATABASE solranex OWNER solranex"
-PGPASSWORD=solranex psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U solranex -d solranex -f "$root/src/3-Data-Access-Layer/schema.sql"
+PGPASSWORD=solranex psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U solranex -d solranex -f "$root/src/DBHelper/schema.sql"
 
 start_pwms() {
     dotnet build "$root/stubs/PWMS" -o "$root/stubs/PWMS/bin/run" -v q -nologo >/dev/null
