@@ -13,10 +13,10 @@ using Framework.Manager;
 
 namespace SOLRANEX.BankManagement
 {
-    public class DeleteInstallmentBin : DeleteransactionRoute<DeleteInstallmentBinReq, DeleteInstallmentBinRes>
+    public class DeleteInstallmentBin : DeleteInstallmentBin<DeleteInstallmentBinReq, DeleteInstallmentBinRes>
     {
     }
-    public class DeleteransactionRoute<T, R> : TransformOperationBase<T, R>
+    public class DeleteInstallmentBin<T, R> : TransformOperationBase<T, R>
     where T : DeleteInstallmentBinReq, new()
     where R : DeleteInstallmentBinRes, new()
     {

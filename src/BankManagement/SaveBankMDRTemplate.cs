@@ -34,7 +34,7 @@ namespace SOLRANEX.BankManagement
                 var resId = BankMDRTemplateDBHelper.SaveBankMDRTemplate(requestParameter.BankMDRTemplate);
                 var id = 0L;
                 var posMDRTemplateId = 0L;
-                var ecommercepMDRTemplateId = 0L;
+                var ecommerceMDRTemplateId = 0L;
                 var microAppMDRTemplateId = 0L;
                 var gatewayMDRTemplateId = 0L;
 
@@ -48,7 +48,7 @@ namespace SOLRANEX.BankManagement
                             gatewayMDRTemplateId = id;
                             break;
                         case (long)ChanelsEnum.Web:
-                            ecommercepMDRTemplateId = id;
+                            ecommerceMDRTemplateId = id;
                             break;
                         case (long)ChanelsEnum.Pos:
                             posMDRTemplateId = id;
@@ -64,7 +64,7 @@ namespace SOLRANEX.BankManagement
                 {
                     foreach (var item in requestParameter.BankMDRExceptional)
                     {
-                        item.MDRTemplateId = item.ChanelId == (long)ChanelsEnum.Web ? ecommercepMDRTemplateId :
+                        item.MDRTemplateId = item.ChanelId == (long)ChanelsEnum.Web ? ecommerceMDRTemplateId :
                                              item.ChanelId == (long)ChanelsEnum.Ecommerce ? gatewayMDRTemplateId :
                                              item.ChanelId == (long)ChanelsEnum.MicroApp ? microAppMDRTemplateId :
                                              item.ChanelId == (long)ChanelsEnum.Pos ? posMDRTemplateId : 0;

@@ -22,7 +22,7 @@ namespace SOLRANEX.BankManagement
         public override bool IsApplyUnicode { get { return false; } }
         protected override void Execute(T requestParameter, R responseParameter)
         {
-            var task1 = Task.Run(() =>
+            var getBanks = Task.Run(() =>
             {
                 var totalCount = 0;
                 responseParameter.Banks = BankDBHelper.SearchBanks(requestParameter);
@@ -40,7 +40,7 @@ namespace SOLRANEX.BankManagement
             });
             if (!requestParameter.IsForExport)
             {
-                task1.Wait();
+                getBanks.Wait();
             }
             responseParameter.Success = SuccessEnum.Successful;
         }

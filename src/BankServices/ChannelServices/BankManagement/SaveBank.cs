@@ -447,12 +447,12 @@ namespace SOLRANEX.BankManagement
                         }
                         else
                         {
-                            string message2 = "Error in saving Meeza Digital scheme.";
+                            string errorMessage = "Error in saving Meeza Digital scheme.";
                             if (saveTahweelScheme != null && !string.IsNullOrWhiteSpace(saveTahweelScheme.Message))
                             {
-                                message2 = saveTahweelScheme.Message;
+                                errorMessage = saveTahweelScheme.Message;
                             }
-                            throw new SOLRANEXBusinessException(message2);
+                            throw new SOLRANEXBusinessException(errorMessage);
                         }
                     }
                 }
