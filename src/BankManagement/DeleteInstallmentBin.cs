@@ -23,7 +23,7 @@ namespace SOLRANEX.BankManagement
         protected override void Execute(T requestParameter, R responseParameter)
         {
 
-            var res = InstallmentBinDBHelper.DeleteInstallmentBin(requestParameter.Id);
+            InstallmentBinDBHelper.DeleteInstallmentBin(requestParameter.Id);
 
             responseParameter.Success = SuccessEnum.Successful;
         }

@@ -36,7 +36,6 @@ namespace SOLRANEX.BankManagement
                     responseParameter.Bank = BankDBHelper.GetBankByName(requestParameter.BankName);
             }
             //fetch SMSTemplate
-            FetchBankRes response = (FetchBankRes)responseParameter;
             ConfParameter confParam = ConfParamDBHelper.GetConfParameterByParamKey(requestParameter.BankId, requestParameter.TransactionType.ToEnum<TransactionTypeEnum>() == TransactionTypeEnum.Sell ? ConfParameterConstants.TransactionSMSTemplate : ConfParameterConstants.TransactionSMSTemplateVoid);
             if (confParam == null)
             {
@@ -45,7 +44,7 @@ namespace SOLRANEX.BankManagement
                 confParam.ParamKey = ConfParameterConstants.TransactionSMSTemplate;
                 confParam.ParamValue = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.TransactionSMSTemplate, requestParameter.BankId);
             }
-            response.SMSTemplate = confParam;
+            responseParameter.SMSTemplate = confParam;
 
             //END fetchSMSTemplate
 

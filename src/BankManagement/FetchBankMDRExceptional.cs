@@ -17,7 +17,6 @@ namespace SOLRANEX.BankManagement
     {
         protected override void Execute(T requestParameter, R responseParameter)
         {
-            var mdrExpRules = requestParameter.MDRExpRules;
             responseParameter.BankMDRExceptional = new List<BankMDRExceptional>();
             if (requestParameter.BankMDRExceptionalId > 0)
             {

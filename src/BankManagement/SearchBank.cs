@@ -62,10 +62,8 @@ namespace SOLRANEX.BankManagement
             {
                 if (items.ToList().Count > 0)
                 {
-                    int ind = 0;
                     foreach (var item in items)
                     {
-                        ind++;
                         result.AppendLine($"{item.Bank_Code},{item.bank_Name},{item.Active},{item.Insertion_Date},{item.Update_Date}");
                     }
                 }

@@ -62,7 +62,7 @@ namespace SOLRANEX.BankManagement
                     }
 
                 }
-                if (Common.Constants.Resources.SOLRANEX_App_GlobalResources.EnvironmentName == EnvironmentName.Production.ToString())
+                if (SOLRANEX_App_GlobalResources.EnvironmentName == EnvironmentName.Production.ToString())
                 {
                     requestParameter.BankHostsEnabled = BankHostsDBHelper.GetBankHostByBankId(requestParameter.Bank.Id);
                     if (requestParameter.BankConfiguration.Ecommerce_ICS_IsMiGS || requestParameter.BankConfiguration.Pos_ICS_IsMiGS)
@@ -125,7 +125,7 @@ namespace SOLRANEX.BankManagement
                         ConfParameter merchantAppName = SysConfigurationManager.GetMerchantAppName(requestParameter.Bank.Id);
                         if (merchantAppName != null)
                         {
-                            merchantAppName.ParamValue = Convert.ToString(requestParameter.MerchantAppName);
+                            merchantAppName.ParamValue = requestParameter.MerchantAppName;
                             ConfParamDBHelper.SaveConfParameter(merchantAppName);
                         }
                     }
@@ -134,7 +134,7 @@ namespace SOLRANEX.BankManagement
                         ConfParameter defaultCurrency = SysConfigurationManager.GetDefaultCurrency(requestParameter.Bank.Id);
                         if (defaultCurrency != null)
                         {
-                            defaultCurrency.ParamValue = Convert.ToString(requestParameter.DefaultCurrencyCode);
+                            defaultCurrency.ParamValue = requestParameter.DefaultCurrencyCode;
                             ConfParamDBHelper.SaveConfParameter(defaultCurrency);
                         }
                     }
@@ -144,7 +144,7 @@ namespace SOLRANEX.BankManagement
                             .Where(x => x.ParamKey == ConfParameterConstants.LinkedAppName).FirstOrDefault();
                         if (linkedAppName != null)
                         {
-                            linkedAppName.ParamValue = Convert.ToString(requestParameter.LinkedAppName);
+                            linkedAppName.ParamValue = requestParameter.LinkedAppName;
                             ConfParamDBHelper.SaveConfParameter(linkedAppName);
                         }
                     }
@@ -402,7 +402,7 @@ namespace SOLRANEX.BankManagement
                     string message = SecureHashGenerator.ComposeData(parameter);
                     deleteTahwelSchemeReq.SecureHash = SecureHash.GenerateSecureHash(message, CubePwmsSecretKey);
 
-                    DeleteTahweelSchemeRes deleteTahweelScheme = PWMSCommunicator.Instance.SendRequest<DeleteTahweelSchemeRes>(deleteTahwelSchemeReq, PWMSCommunicatorActions.DeleteTahweelScheme, Common.Constants.CUBELang.NotDefined);
+                    DeleteTahweelSchemeRes deleteTahweelScheme = PWMSCommunicator.Instance.SendRequest<DeleteTahweelSchemeRes>(deleteTahwelSchemeReq, PWMSCommunicatorActions.DeleteTahweelScheme, CUBELang.NotDefined);
                     if (deleteTahweelScheme != null && deleteTahweelScheme.Success)
                     {
                         TahweelSchemeDBHelper.DeleteTahweelSchemeByBankId(requestParameter.SchemeInfo.CubeBankId);
@@ -440,7 +440,7 @@ namespace SOLRANEX.BankManagement
                         parameter.Add(SecureHashKeys.ChannelId.ToString(), CubePwmsChannelId.ToString());
                         string message = SecureHashGenerator.ComposeData(parameter);
                         saveTahweelSchemeReq.SecureHash = SecureHash.GenerateSecureHash(message, CubePwmsSecretKey);
-                        var saveTahweelScheme = PWMSCommunicator.Instance.SendRequest<SaveTahweelSchemeRes>(saveTahweelSchemeReq, PWMSCommunicatorActions.SaveTahweelScheme, Common.Constants.CUBELang.NotDefined);
+                        var saveTahweelScheme = PWMSCommunicator.Instance.SendRequest<SaveTahweelSchemeRes>(saveTahweelSchemeReq, PWMSCommunicatorActions.SaveTahweelScheme, CUBELang.NotDefined);
                         if (saveTahweelScheme != null && saveTahweelScheme.Success)
                         {
                             TahweelSchemeDBHelper.SaveTahweelScheme(requestParameter.SchemeInfo);
